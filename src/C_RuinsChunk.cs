@@ -190,10 +190,10 @@ public class C_RuinsChunk : MonoBehaviour {
 					terraceandheight += 1;
 					terraceandheight *= scale;
 					
-					// Break leaves the rest of this column, not only this tile.
+					// Skips this water tile only.
 					if(terraceandheight < 0.25f)
 					{
-						break;
+						continue;
 					}
 
 					position = new Vector3(x*scale,terraceandheight,z*scale);

@@ -75,6 +75,7 @@ public class C_RuinsMaker : MonoBehaviour {
 		m_DimX = C_WorldManager.m_Instance.m_DimX;
 		m_DimZ = C_WorldManager.m_Instance.m_DimZ;
 
+		MakeSettingsFromCompletionCount();
 		Init();
 	}
 	
@@ -272,27 +273,27 @@ public class C_RuinsMaker : MonoBehaviour {
 				// test for doorway
 				if(m_MapArray[x, z] == doorway)
 				{
-					// A value strictly between room and perimeter is a room index other than 0, so
-					// a doorway next to plateau 0 starts no path.
-					if(m_MapArray[x - 1, z] > room && m_MapArray[x - 1, z] < perimeter)
+					// A value from room up to perimeter is a plateau cell, so the path starts on the
+					// other side.
+					if(m_MapArray[x - 1, z] >= room && m_MapArray[x - 1, z] < perimeter)
 					{
 						m_HeightMapArray[x + 1, z] = m_HeightMapArray[x, z];
 						TryAddCorridor(x + 1, z, -1);
 						m_MapArray[x + 1, z] = corridor;
 					}				
-					if(m_MapArray[x + 1, z] > room && m_MapArray[x + 1, z] < perimeter)
+					if(m_MapArray[x + 1, z] >= room && m_MapArray[x + 1, z] < perimeter)
 					{
 						m_HeightMapArray[x - 1, z] = m_HeightMapArray[x, z];
 						TryAddCorridor(x - 1, z, -1);
 						m_MapArray[x - 1, z] = corridor;
 					}					
-					if(m_MapArray[x, z - 1] > room && m_MapArray[x, z - 1] < perimeter)
+					if(m_MapArray[x, z - 1] >= room && m_MapArray[x, z - 1] < perimeter)
 					{
 						m_HeightMapArray[x, z + 1] = m_HeightMapArray[x, z];
 						TryAddCorridor(x, z + 1, -1);
 						m_MapArray[x, z + 1] = corridor;
 					}
-					if(m_MapArray[x, z + 1] > room && m_MapArray[x, z + 1] < perimeter)
+					if(m_MapArray[x, z + 1] >= room && m_MapArray[x, z + 1] < perimeter)
 					{
 						m_HeightMapArray[x, z - 1] = m_HeightMapArray[x, z];
 						TryAddCorridor(x, z - 1, -1);
