@@ -30,11 +30,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void Normalize()
-		{
-			this = normalized;
-		}
-
 		public static Vector3 Normalize(Vector3 value)
 		{
 			return value.normalized;

@@ -194,8 +194,6 @@ namespace UnityEngine
 
 	public enum LightShadows
 	{
-		None,
-		Hard,
 		Soft
 	}
 

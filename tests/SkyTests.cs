@@ -60,25 +60,24 @@ public class SkyTests
 		Color noon = Sun.m_SunNoonColor, dawn = Sun.m_SunDawnDuskColor, midnight = Sun.m_SunMidnightColor;
 		Color fogNoon = Sun.m_FogNoonColor, fogDawn = Sun.m_FogDawnDuskColor, fogMidnight = Sun.m_FogMidnightColor;
 
-		Sun.TIME = 5;
-		Sun.SetColor();
-		AssertSunColours(Color.Lerp(midnight, dawn, 0.5f), Color.Lerp(fogMidnight, fogDawn, 0.5f));
-		AssertColor(Color.Lerp(Sun.m_MoonMidnightColor, Color.black, 0.5f), Sun.m_pMoonLight.color);
-		Sun.TIME = 7;
-		Sun.SetColor();
-		AssertSunColours(Color.Lerp(dawn, noon, 0.5f), Color.Lerp(fogDawn, fogNoon, 0.5f));
-		Sun.TIME = 18;
-		Sun.SetColor();
-		AssertSunColours(Color.Lerp(noon, dawn, 0.5f), Color.Lerp(fogNoon, fogDawn, 0.5f));
-		Sun.TIME = 21;
-		Sun.SetColor();
-		AssertSunColours(Color.Lerp(dawn, midnight, 0.5f), Color.Lerp(fogDawn, fogMidnight, 0.5f));
-		AssertColor(Color.Lerp(Color.black, Sun.m_MoonMidnightColor, 0.5f), Sun.m_pMoonLight.color);
+		Color moonSetting = Color.Lerp(Sun.m_MoonMidnightColor, Color.black, 0.5f), moonRising = Color.Lerp(Color.black, Sun.m_MoonMidnightColor, 0.5f);
 
-		// Between the ramps the colours keep their last value.
-		Sun.TIME = 2;
-		Sun.SetColor();
-		AssertSunColours(Color.Lerp(dawn, midnight, 0.5f), Color.Lerp(fogDawn, fogMidnight, 0.5f));
+		// Each ramp at its middle; the moon changes only in its two. At 2, between the ramps, the
+		// colours keep their last value.
+		foreach ((float time, Color sun, Color fog, Color moon) in new[]
+		{
+			(5f, Color.Lerp(midnight, dawn, 0.5f), Color.Lerp(fogMidnight, fogDawn, 0.5f), moonSetting),
+			(7f, Color.Lerp(dawn, noon, 0.5f), Color.Lerp(fogDawn, fogNoon, 0.5f), moonSetting),
+			(18f, Color.Lerp(noon, dawn, 0.5f), Color.Lerp(fogNoon, fogDawn, 0.5f), moonSetting),
+			(21f, Color.Lerp(dawn, midnight, 0.5f), Color.Lerp(fogDawn, fogMidnight, 0.5f), moonRising),
+			(2f, Color.Lerp(dawn, midnight, 0.5f), Color.Lerp(fogDawn, fogMidnight, 0.5f), moonRising)
+		})
+		{
+			Sun.TIME = time;
+			Sun.SetColor();
+			AssertSunColours(sun, fog);
+			AssertColor(moon, Sun.m_pMoonLight.color);
+		}
 	}
 
 	[Fact]
