@@ -51,7 +51,7 @@ namespace UnityEngine
 		{
 		}
 
-		GameObject(string name, bool prefab)
+		internal GameObject(string name, bool prefab)
 		{
 			this.name = name;
 			m_Prefab = prefab;
@@ -92,14 +92,7 @@ namespace UnityEngine
 
 		public T GetComponent<T>() where T : Component
 		{
-			foreach (Component pComponent in m_Components)
-			{
-				if (pComponent is T)
-				{
-					return (T)pComponent;
-				}
-			}
-			return null;
+			return m_Components.Find(c => c is T) as T;
 		}
 
 		public Component GetComponent(string type)
@@ -150,11 +143,6 @@ namespace UnityEngine
 		public static GameObject Find(string name)
 		{
 			return Engine.m_Objects.Find(o => o.name == name && o.m_ActiveInHierarchy);
-		}
-
-		internal static GameObject MakePrefab(string name)
-		{
-			return new GameObject(name, true);
 		}
 
 		internal GameObject Clone(Transform parent)
@@ -330,7 +318,7 @@ namespace UnityEngine
 		/// </summary>
 		public static GameObject Prefab(string name)
 		{
-			return GameObject.MakePrefab(name);
+			return new GameObject(name, true);
 		}
 
 		/// <summary>

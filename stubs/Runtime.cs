@@ -94,9 +94,8 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			m_Drawn.Clear();
-			m_Click = null;
-			m_Slides.Clear();
+			BeginFrame();
+			EndFrame();
 		}
 
 		internal static void BeginFrame()
