@@ -136,7 +136,7 @@ public static class Scene
 		Add<C_Persist>("Persist");
 
 		C_RuinsMaker pRuins = Add<C_RuinsMaker>("RuinsMaker");
-		pRuins.m_pMenuTex = new Texture2D(1, 1, TextureFormat.Alpha8, false) { name = "menu panel" };
+		pRuins.m_pMenuTex = new Texture2D(1, 1, TextureFormat.RGB24, false) { name = "menu panel" };
 
 		Mesh pBlock = BlockMesh();
 		GameObject pChunk = Prefab("Chunk", null);

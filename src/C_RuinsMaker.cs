@@ -202,7 +202,7 @@ public class C_RuinsMaker : MonoBehaviour {
 	{
 		m_Done = false;
 		// One texel per map cell, with point filtering so cell codes are not blended.
-		m_PixMapTexture = new Texture2D(m_DimX, m_DimZ, TextureFormat.Alpha8, false);
+		m_PixMapTexture = new Texture2D(m_DimX, m_DimZ, TextureFormat.RGB24, false);
 		m_PixMapTexture.filterMode = FilterMode.Point;
 		
 		m_MapArray = new int[m_DimX, m_DimZ];

@@ -333,10 +333,10 @@ public class C_SunManager : MonoBehaviour
         // this is an implementation of preetham altmosphere readings
 
         float thetaS = 0;
-        float TH2 = (m_fTheta / Mathf.PI) * 162.0f;
+        float TH2 = (m_fTheta / Mathf.PI) * 180.0f;
         thetaS = 93.885f - TH2;
 
-        float m = 1.0f / (Mathf.Cos(m_fTheta) +(0.15f * thetaS));
+        float m = 1.0f / (Mathf.Cos(m_fTheta) +(0.15f * Mathf.Pow(thetaS, -1.253f)));
 
 
         // Angstroma turbidity coefficient.

@@ -106,7 +106,7 @@ namespace UnityEngine
 
 	public enum TextureFormat
 	{
-		Alpha8
+		RGB24
 	}
 
 	public enum FilterMode
