@@ -403,9 +403,8 @@ public class C_RuinsMaker : MonoBehaviour {
 	{
 		int test;
 		int i;
-		float height = 0;
+		float height = m_HeightMapArray[x, z];
 		float incriment = .3f;
-		height = m_HeightMapArray[x, z];
 		
 		if(wall == 0)
 		{
@@ -735,7 +734,6 @@ public class C_RuinsMaker : MonoBehaviour {
 	{
 		Color col;
 		float cc = 0;
-		col = new Color(0,0,0);
 		
 		for(int x=0; x < m_DimX; x++)
 		{
@@ -750,9 +748,6 @@ public class C_RuinsMaker : MonoBehaviour {
 		}
 		
 		m_PixMapTexture.Apply();
-		renderer.material.SetTexture("_pixelmap", m_PixMapTexture);
-		renderer.material.SetTexture("_pixelmap", m_PixMapTexture);
-		renderer.material.SetTexture("_pixelmap", m_PixMapTexture);
 		renderer.material.SetTexture("_pixelmap", m_PixMapTexture);
 	}
 	void RandRegenerate()
@@ -781,8 +776,7 @@ public class C_RuinsMaker : MonoBehaviour {
 	void OnGUI()
 	{
 		float topval = 170;
-		float xpos = 20;
-		xpos = Screen.width - 240;
+		float xpos = Screen.width - 240;
 		// The panel is shown only in the first scene, and the toggle only after one finished game.
 		if(Application.loadedLevel > 0)
 		{
@@ -855,10 +849,10 @@ public class C_RuinsMaker : MonoBehaviour {
 		m_NumTowers = (int) GUI.HorizontalSlider(new Rect(xpos, topval + 20,100, 10), m_NumTowers, 0, 200);
 		topval += 40;
 		GUI.Label(new Rect(xpos, topval, 200, 30), "Min Height " + m_MinTowerHeight);
-		m_MinTowerHeight = (float) GUI.HorizontalSlider(new Rect(xpos, topval + 20,100, 10), m_MinTowerHeight, 0, 10);
+		m_MinTowerHeight = GUI.HorizontalSlider(new Rect(xpos, topval + 20,100, 10), m_MinTowerHeight, 0, 10);
 		topval += 40;
 		GUI.Label(new Rect(xpos, topval, 200, 30), "Max Height " + m_MaxTowerHeight);
-		m_MaxTowerHeight = (float) GUI.HorizontalSlider(new Rect(xpos, topval + 20,100, 10), m_MaxTowerHeight, 0, 20);
+		m_MaxTowerHeight = GUI.HorizontalSlider(new Rect(xpos, topval + 20,100, 10), m_MaxTowerHeight, 0, 20);
 		topval += 40;
 		GUI.Label(new Rect(xpos, topval, 200, 30), "Min Size X " + m_MinTowerX);
 		m_MinTowerX = (int) GUI.HorizontalSlider(new Rect(xpos, topval + 20,100, 10), m_MinTowerX, 1, 50);

@@ -98,13 +98,12 @@ public class C_SceneryMaker : MonoBehaviour
     void AddScenery(int x, int z, float height, int which, bool grouped)
     {
         GameObject temp;
-        Vector3 pos = Vector3.zero;
         C_SceneryItem tempitem = m_pSceneryPrefabs[which].GetComponent<C_SceneryItem>();
 
 
         // Cell index times cell size, jittered up to half a cell each way, so every item stays
         // inside its own cell.
-        pos = new Vector3(x * m_Scale, 0.0f, z * m_Scale);
+        Vector3 pos = new Vector3(x * m_Scale, 0.0f, z * m_Scale);
         float offsetx = m_Scale * 0.5f;
         
        
