@@ -242,7 +242,7 @@ public static class Scene
 		lines.Add("fog: " + RenderSettings.fogColor + " density " + RenderSettings.fogDensity);
 		List<AudioClip> played = GameObject.Find("Brazier").audio.m_Played;
 		lines.Add("sounds: " + (played.Count == 0 ? "none" : string.Join(", ", played.Select(clip => clip.name))));
-		UniSkyAPI pSky = (UniSkyAPI)GameObject.Find("UniSkyAPI").GetComponent("UniSkyAPI");
+		UniSkyAPI pSky = GameObject.Find("UniSkyAPI").GetComponent<UniSkyAPI>();
 		lines.AddRange(pSky.m_Targets.Select(target => "sky " + target.Key + ": " + target.Value));
 		Transform pChunks = C_RuinsChunkManager.m_Instance.transform;
 		lines.Add("chunks: " + pChunks.childCount);

@@ -78,7 +78,7 @@ public class C_RuinsChunk : MonoBehaviour {
 			Debug.Log("cant find cubesholder");
 		}
 		float scale = C_WorldManager.m_Instance.m_Scale;
-		int leftfilled = 0;
+		int cubetype = 0;
 		float terraceandheight;
 		GameObject pGameObject;
 		Vector3 cubepos = Vector3.zero;
@@ -93,25 +93,25 @@ public class C_RuinsChunk : MonoBehaviour {
 				if (C_RuinsMaker.m_Instance.m_HeightMapArray[x,z] > -1)
 				{
                     terraceandheight = C_RuinsMaker.m_Instance.m_HeightMapArray[x,z];
-                    leftfilled = 0;
+                    cubetype = 0;
 
 					// The mask takes one bit per lower neighbour, giving 0 to 15 to pick the
 					// prefab; a cell with all neighbours at its height or above gives 0.
 					if (C_RuinsMaker.m_Instance.GetHeight(x,z + 1) < terraceandheight)	//N=8
 					{
-						leftfilled+=8;
+						cubetype+=8;
 					}
                     if (C_RuinsMaker.m_Instance.GetHeight(x,z - 1) < terraceandheight)	//S=4
 					{
-						leftfilled+=4;
+						cubetype+=4;
 					}
 					if (C_RuinsMaker.m_Instance.GetHeight(x - 1,z) < terraceandheight)	//W=2 - these are swapped over here for some reason, think they have 2d vectors which confuse it
 					{
-						leftfilled++;
+						cubetype++;
 					}
                     if (C_RuinsMaker.m_Instance.GetHeight(x + 1,z) < terraceandheight)  //E=1
 					{
-						leftfilled+=2;
+						cubetype+=2;
 					}
 
 					cubepos = new Vector3(x*scale,0,z*scale);
@@ -119,11 +119,11 @@ public class C_RuinsChunk : MonoBehaviour {
 					// first, so each set needs all 16 entries.
 					int variant = UnityEngine.Random.Range(0,100);
 					if(variant > 70)
-					pGameObject = Instantiate(m_pCubes3[leftfilled], cubepos, Quaternion.identity) as GameObject;
+					pGameObject = Instantiate(m_pCubes3[cubetype], cubepos, Quaternion.identity) as GameObject;
 					else if (variant > 30)
-					pGameObject = Instantiate(m_pCubes2[leftfilled], cubepos, Quaternion.identity) as GameObject;
+					pGameObject = Instantiate(m_pCubes2[cubetype], cubepos, Quaternion.identity) as GameObject;
 					else 
-					pGameObject = Instantiate(m_pCubes[leftfilled], cubepos, Quaternion.identity) as GameObject;
+					pGameObject = Instantiate(m_pCubes[cubetype], cubepos, Quaternion.identity) as GameObject;
 
 					// Height 0 still gets one block of thickness: with scale 2 and height 3 the
 					// block is (3+1)*2 = 8 tall.
@@ -134,7 +134,7 @@ public class C_RuinsChunk : MonoBehaviour {
 
 					pGameObject.name = "Blockx" + x + "z" +z;
 					// Scenery gets the scaled height, not the map height.
-					pSceneryMaker.CheckBlockForScenery(x,z,terraceandheight,leftfilled);
+					pSceneryMaker.CheckBlockForScenery(x,z,terraceandheight,cubetype);
 				}
 			}
 		}
@@ -149,7 +149,7 @@ public class C_RuinsChunk : MonoBehaviour {
 
 	void DropPowerups()
 	{
-		int leftfilled = 0;
+		int cubetype = 0;
 		float terraceandheight;
 		float scale = C_WorldManager.m_Instance.m_Scale;
 		Vector3 position;
@@ -164,28 +164,28 @@ public class C_RuinsChunk : MonoBehaviour {
 			for (int z = m_OffsetZ; z < m_OffsetZ + m_DimX; ++z)
 			{
 				terraceandheight = C_RuinsMaker.m_Instance.m_HeightMapArray[x,z];
-				leftfilled = 0;
+				cubetype = 0;
 				
 				if (C_RuinsMaker.m_Instance.GetHeight(x,z + 1) < terraceandheight)	//N=8
 				{
-					leftfilled+=8;
+					cubetype+=8;
 				}
 				if (C_RuinsMaker.m_Instance.GetHeight(x,z - 1) < terraceandheight)	//S=4
 				{
-					leftfilled+=4;
+					cubetype+=4;
 				}
 				if (C_RuinsMaker.m_Instance.GetHeight(x - 1,z) < terraceandheight)	//W=2 - these are swapped over here for some reason, think they have 2d vectors which confuse it
 				{
-					leftfilled++;
+					cubetype++;
 				}
 				if (C_RuinsMaker.m_Instance.GetHeight(x + 1,z) < terraceandheight)  //E=1
 				{
-					leftfilled+=2;
+					cubetype+=2;
 				}
 
 				// Only tiles with no lower neighbour, at about a one in a hundred chance (99
 				// only).
-				if(leftfilled == 0 && UnityEngine.Random.Range(0,100) > 98)
+				if(cubetype == 0 && UnityEngine.Random.Range(0,100) > 98)
 				{
 					terraceandheight += 1;
 					terraceandheight *= scale;

@@ -314,8 +314,8 @@ public class C_RuinsMaker : MonoBehaviour {
 		bool flag 	= false;
 		int cnt 	= 0;
 		int dirtofill = Random.Range(0, 4); 
-		int workspace = Random.Range(1, 5);
-		if(workspace % 2 == 0){workspace += 1;}
+		int clength = Random.Range(1, 5);
+		if(clength % 2 == 0){clength += 1;}
 		while(test < 0 && !flag)
 		{
 			flag = false;
@@ -327,10 +327,10 @@ public class C_RuinsMaker : MonoBehaviour {
 			{
 				dirtofill = lastdir;
 			}
-			workspace = Random.Range(1, 3);
-			workspace = 2;
+			clength = Random.Range(1, 3);
+			clength = 2;
 			// AddCorridor returns the direction on success or -1, so test >= 0 ends the loop.
-			test = AddCorridor(x, z, dirtofill, workspace);
+			test = AddCorridor(x, z, dirtofill, clength);
 			cnt += 1;
 			if(cnt > 50)
 			{
@@ -340,10 +340,10 @@ public class C_RuinsMaker : MonoBehaviour {
 		if(test > -1 && !flag)
 		{
 			int nx = x, nz = z;
-			if(dirtofill == 0){nx = x - workspace;}
-			if(dirtofill == 1){nx = x + workspace;}
-			if(dirtofill == 2){nz = z - workspace;}
-			if(dirtofill == 3){nz = z + workspace;}
+			if(dirtofill == 0){nx = x - clength;}
+			if(dirtofill == 1){nx = x + clength;}
+			if(dirtofill == 2){nz = z - clength;}
+			if(dirtofill == 3){nz = z + clength;}
 			
 			// Path types set how often the direction changes: type 1 keeps heading about 95% of
 			// the time, type 2 always turns randomly, and types 4 and 5 branch extra paths.
@@ -493,11 +493,11 @@ public class C_RuinsMaker : MonoBehaviour {
 		int rx, rz, sx, sz;
 		int tries = m_NumRoomsRequired;
 		int x,z;
-		int tsizex = tries * 4;
+		int maxtries = tries * 4;
 		
 		Debug.Log("AddRooms");
 		x = z = 0;
-		for(int loop = 0; loop < tsizex; loop++)
+		for(int loop = 0; loop < maxtries; loop++)
 		{
 			if(m_RoomLayout == 1)
 			{
@@ -517,7 +517,7 @@ public class C_RuinsMaker : MonoBehaviour {
 			}
 			if(m_RoomLayout == 4)
 			{
-				tsizex = tries * 10;
+				maxtries = tries * 10;
                 x += Random.Range(m_MinRoomSize, m_MaxRoomSize);
 				if(x > m_DimX)
 				{
