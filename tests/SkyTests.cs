@@ -177,8 +177,8 @@ public class SkyTests
 	{
 		Scene.Build();
 		Scene.Do("frames:1");
-		UniSkyAPI pSky = (UniSkyAPI)GameObject.Find("UniSkyAPI").GetComponent("UniSkyAPI");
-		SortedDictionary<string, string> targets = pSky.m_Targets;
+		SortedDictionary<string, string> targets = GameObject.Find("UniSkyAPI").GetComponent<UniSkyAPI>().m_Targets;
+		string[] Ramps() => new[] { targets["CloudCover"], targets["PrecipitationLevel"], targets["StormCloudCover"], targets["RainLevel"], targets["StormLevel"], targets["SunIntensity"], targets["FogLevel"], targets["AmbientLighting"], targets["DropletLevel"] };
 
 		Assert.Null(GameObject.Find("Sky Handler"));
 		Assert.Null(GameObject.Find("Moon Entity"));
@@ -188,18 +188,18 @@ public class SkyTests
 		Scene.Do("2");
 		Assert.Equal(
 			new[] { "0.5 over 10000", "0.6 over 10000", "-1 over 20000", "100, 0.2 over 20000", "150, 0.4 over 40000", "0.2 over 20000", "0.03 over 100000", "RGBA(0.000, 0.000, 0.000, 0.000) over 20000", "10 over 40000" },
-			new[] { targets["CloudCover"], targets["PrecipitationLevel"], targets["StormCloudCover"], targets["RainLevel"], targets["StormLevel"], targets["SunIntensity"], targets["FogLevel"], targets["AmbientLighting"], targets["DropletLevel"] });
+			Ramps());
 		SortedDictionary<string, string> storm = new SortedDictionary<string, string>(targets);
 
 		Scene.Do("0");
 		Assert.Equal(
 			new[] { "0.5 over 5000", "0.6 over 5000", "-1 over 10000", "100, 0.2 over 10000", "150, 0.4 over 20000", "0.2 over 10000", "0.03 over 20000", "RGBA(0.000, 0.000, 0.000, 0.000) over 5000", "10 over 20000" },
-			new[] { targets["CloudCover"], targets["PrecipitationLevel"], targets["StormCloudCover"], targets["RainLevel"], targets["StormLevel"], targets["SunIntensity"], targets["FogLevel"], targets["AmbientLighting"], targets["DropletLevel"] });
+			Ramps());
 
 		Scene.Do("1");
 		Assert.Equal(
 			new[] { "-1.8 over 5000", "1.846868 over 5000", "-1 over 5000", "0, 0 over 10000", "0, 0 over 20000", "0.8553157 over 10000", "0.01 over 20000", "RGBA(0.300, 0.300, 0.500, 0.100) over 5000", "0 over 20000" },
-			new[] { targets["CloudCover"], targets["PrecipitationLevel"], targets["StormCloudCover"], targets["RainLevel"], targets["StormLevel"], targets["SunIntensity"], targets["FogLevel"], targets["AmbientLighting"], targets["DropletLevel"] });
+			Ramps());
 
 		C_UniSkyManager.m_Instance.StartStorm();
 		Assert.Equal(storm, targets);
